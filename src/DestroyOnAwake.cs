@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Removes its object as soon as it loads.
+/// </summary>
+public class DestroyOnAwake : MonoBehaviour
+{
+    private void Awake()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses NotificationPopup unchanged under its own type name.
+/// </summary>
+public class NotificationPopupSettings : NotificationPopup
+{
+}
