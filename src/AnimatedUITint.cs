@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Huffy.Utilities;
+using Jallara.Utilities;
 using System.Collections;
 
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Huffy.Utilities;
+using Jallara.Utilities;
 
 /// <summary>
 /// Slides a UI element in from targetPosition to its authored position, and out toward

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Huffy.Utilities;
+using Jallara.Utilities;
 using UnityEngine.Purchasing;
 
 
