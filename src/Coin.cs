@@ -32,8 +32,8 @@ public class Coin : MonoBehaviour {
         pickedUp = true;
 
         GetComponent<CircleCollider2D>().enabled = false;
-        // The count always grows by one, whatever coinValue shows in the popup.
-        CoinDisplay.AddCoin(1, true);
+        // The count grows by coinValue, the amount the popup shows.
+        CoinDisplay.AddCoin(coinValue, true);
         GetComponent<SpriteRenderer>().color = Color.white;
         GetComponent<SpriteRenderer>().sprite = pickUpSprite;
         StartCoroutine(iPickUp());

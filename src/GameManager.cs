@@ -68,6 +68,8 @@ public class GameManager : SingletonBehaviour<GameManager>
         //Awake Jobs------->
         //------------------
         DontDestroy();
+        // Every way back to the start loads ResetScene; the reset runs once it has loaded.
+        SceneManager.sceneLoaded += (_scene, _mode) => { if (_scene.name == "ResetScene") ResetGame(); };
 
         foreach (GameObject go in enableOnStart)
         {

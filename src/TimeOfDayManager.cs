@@ -62,7 +62,7 @@ public class TimeOfDayManager : SingletonBehaviour<TimeOfDayManager> {
     {
         // Must run before timeScale is overwritten, because Remap reads the old scale. This keeps
         // the position within the day when the day's length changes.
-        Instance.timeOfDay = Instance.timeOfDay.Remap(0, Instance.timeScale, 0, Instance.timeScale * _d);
+        Instance.timeOfDay = Instance.timeOfDay.Remap(0, Instance.timeScale, 0, _d);
         Instance.timeScale = _d;
     }
 
