@@ -32,7 +32,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -151,7 +150,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random generator = new System.Random();
-        public static void InitState(int seed) { generator = new System.Random(seed); }
         /// <summary>max is exclusive for ints.</summary>
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
         /// <summary>max is inclusive for floats.</summary>

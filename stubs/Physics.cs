@@ -16,12 +16,11 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public bool isKinematic;
-        public float mass = 1f;
         [NonSerialized] internal Vector2 force;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            if (mode == ForceMode2D.Impulse) velocity += force;
             else this.force += force;
         }
     }
@@ -145,7 +144,7 @@ namespace UnityEngine
             List<Rigidbody2D> bodies = Live<Rigidbody2D>();
             foreach (Rigidbody2D body in bodies.Where(b => !b.isKinematic))
             {
-                body.velocity += (gravity * body.gravityScale + body.force / body.mass) * dt;
+                body.velocity += (gravity * body.gravityScale + body.force) * dt;
                 Vector3 p = body.transform.position;
                 body.transform.position = new Vector3(p.x + body.velocity.x * dt, p.y + body.velocity.y * dt, p.z);
             }

@@ -24,7 +24,6 @@ namespace UnityEngine
         internal static string PropertyName(int id) => propertyNames[id];
         public static void SetGlobalFloat(string name, float value) => globalFloats[name] = value;
         public static void SetGlobalVector(string name, Vector4 value) => globalVectors[name] = value;
-        public static float GetGlobalFloat(string name) => globalFloats.TryGetValue(name, out float v) ? v : 0f;
     }
 
     public class Material : Object
@@ -148,7 +147,6 @@ namespace UnityEngine
     {
         [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
     }
 
     public enum WrapMode { Once, Loop }

@@ -48,6 +48,8 @@ public class JobTests
         Play.Fresh();
         Host.Drag(-60, -475);
         Assert.Equal(new Vector3(1.2f, 9.5f, 0).ToString(), Play.Ball.GetVelocity().ToString());
+        Assert.Same(Play.Ball.transform, Play.Ball.ballImages[1].transform.parent);
+        Assert.True(Play.Ball.ballImages[1].gameObject.activeSelf && !Play.Ball.ballImages[0].gameObject.activeSelf);
         Assert.True(GameSettingsManager.TutorialsDone);
         Assert.False(GameManager.Instance.hand.gameObject.activeSelf);
 
@@ -335,6 +337,10 @@ public class JobTests
         Assert.Equal(cameraY, CameraManager.MainCamera.transform.position.y);
         Assert.True(GameSettingsManager.Bloom && GameSettingsManager.LineOnBall && GameSettingsManager.InvertControl);
         Assert.True(AudioManager.Instance.effectsSource.mute && AudioManager.Instance.musicSource.mute);
+        int heard = AudioManager.Instance.effectsSource.played.Count;
+        Host.Wait(0.3f);
+        pause.BloomButton();
+        Assert.Equal(heard, AudioManager.Instance.effectsSource.played.Count);
         Assert.False(UnlockManager.GetUnlockState("ember.ball"));
         Assert.True(SocialManager.PlayerLoggedIn);
 
@@ -369,6 +375,7 @@ public class JobTests
         Assert.True(Play.Find<NotificationPopupSettings>("SettingsPopup").gameObject.activeSelf);
         Assert.Contains("achievements shown", Social.reported);
         Assert.Contains("ShowLeaderBoard Button", log.ToString());
+        Assert.Equal(5, AudioManager.Instance.effectsSource.played.Count(c => c == AudioManager.Instance.buttonForwardClip));
     }
 
     [Fact]
