@@ -41,7 +41,7 @@ public static class Host
     }
 
     /// <summary>
-    /// wait S | drag DX DY | key K | press Type.Method [args] | press Type#N.Method [args] | show
+    /// wait S | drag DX DY | key K | press Type.Method | press Type#N.Method | show
     /// </summary>
     public static void Command(string _line)
     {
@@ -66,7 +66,7 @@ public static class Host
                     Input.SetKey(words[1], false);
                     break;
                 case "press":
-                    Press(words[1], words.Skip(2).ToArray());
+                    Press(words[1]);
                     break;
                 case "show":
                     Console.WriteLine(Show());
@@ -106,38 +106,22 @@ public static class Host
     }
 
     /// <summary>
-    /// What a button wired to Type.Method does: the handler is called on the first object holding a
-    /// Type (the N-th with Type#N), shown first if it is hidden. Arguments are numbers, true or
-    /// false, enum names, or a MESSAGE_TYPE name for a NotificationContent.
+    /// What a button of the scene wired to Type.Method does: the handler is called on the first shown
+    /// object holding a Type (the N-th with Type#N). A hidden button cannot be pressed.
     /// </summary>
-    public static object Press(string _target, params string[] _args)
+    public static void Press(string _target)
     {
-        string[] parts = _target.Split('.');
-        string[] typeAndIndex = parts[0].Split('#');
-        Type type = typeof(GameManager).Assembly.GetType(typeAndIndex[0]) ?? throw new ArgumentException("no script " + typeAndIndex[0]);
-        int index = typeAndIndex.Length > 1 ? int.Parse(typeAndIndex[1]) - 1 : 0;
-        var target = (Component)UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).Where(type.IsInstanceOfType).ElementAt(index);
-        MethodInfo method = type.GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-            ?? throw new ArgumentException("no handler " + _target);
-        for (Transform t = target.transform; t != null; t = t.parent)
+        string[] parts = _target.Split('#', '.');
+        if (!MainScene.Buttons.Contains(parts[0] + "." + parts[parts.Length - 1]))
         {
-            t.gameObject.SetActive(true);
+            throw new ArgumentException("no button is wired to it");
         }
-        object[] values = method.GetParameters().Select((p, i) => i < _args.Length ? Convert(_args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        return method.Invoke(method.IsStatic ? null : target, values);
-    }
-
-    static object Convert(string _word, Type _type)
-    {
-        if (_type.IsEnum)
-        {
-            return Enum.Parse(_type, _word);
-        }
-        if (_type == typeof(NotificationContent))
-        {
-            return new NotificationContent((MESSAGE_TYPE)Enum.Parse(typeof(MESSAGE_TYPE), _word));
-        }
-        return System.Convert.ChangeType(_word, _type, CultureInfo.InvariantCulture);
+        Type type = typeof(GameManager).Assembly.GetType(parts[0]);
+        int index = parts.Length > 2 ? int.Parse(parts[1]) - 1 : 0;
+        Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(type.IsInstanceOfType).ElementAtOrDefault(index)
+            ?? throw new ArgumentException("no such button is shown");
+        MethodInfo method = type.GetMethod(parts[parts.Length - 1]);
+        method.Invoke(target, method.GetParameters().Select(p => p.DefaultValue).ToArray());
     }
 
     /// <summary>

@@ -15,6 +15,26 @@ public static class MainScene
     static Material platformMaterial;
     static ScorePopup popup;
 
+    /// <summary>
+    /// The handlers the scene's buttons are wired to.
+    /// </summary>
+    public static readonly string[] Buttons =
+    {
+        "MainMenu.PlayBackgroundButton", "MainMenu.RateButton", "MainMenu.ShareButton", "MainMenu.SettingsButton", "MainMenu.SowAchvments",
+        "MainMenu.ShowLeaderBoard", "MainMenu.BallSelectButton", "MainMenu.PaletteSelectButton",
+        "PauseButton.PauseButtonPressed", "PauseButton.UnpauseButtonPresed", "PauseButton.BloomButton", "PauseButton.LineOnBallButton",
+        "PauseButton.InvertControlButton", "PauseButton.ResetTutorials", "PauseButton.MuteSoundButton", "PauseButton.MuteMusicButton",
+        "PauseButton.RestorePurchasesButton", "PauseButton.ResetAppButton", "PauseButton.LoginButton", "PauseButton.ResetPregress",
+        "RetryMenu.RetryButton", "RetryMenu.CLoseButton", "ChallengeMenu.BackgroundButton", "DeathMenu.RewardButton",
+        "BallSelectMenu.MoveBallUIRight", "BallSelectMenu.MoveColorUILeft", "BallSelectMenu.BackButton", "BallUIObject.PurchaseButton",
+        "PaletteSelectMenu.MoveColorUIRight", "PaletteSelectMenu.MoveColorUILeft", "PaletteSelectMenu.BackButton",
+        "ColorPaletteUIObject.DayButton", "ColorPaletteUIObject.DuskButton", "ColorPaletteUIObject.NightButton",
+        "ColorPaletteUIObject.DayNightCycleButton", "ColorPaletteUIObject.OneButton", "ColorPaletteUIObject.LeftButton", "ColorPaletteUIObject.RightButton",
+        "NotificationManager.CloseButton", "NotificationPopupPurchase.PurchaseButton", "NotificationPopupReward.CloseButton",
+        "NotificationPopupReward.CancleButton", "TopBarButtons.Restart", "TopBarButtons.OpenTestAd", "TopBarButtons.OpenTestAdReward",
+        "TopBarButtons.OpenTestIAP", "TopBarButtons.CloseTestIAP", "TopBarButtons.Pause"
+    };
+
     public static void Build()
     {
         Shader sprites = EngineHost.LoadShader("Sprites/Default");

@@ -417,22 +417,30 @@ public class JobTests
     public void Popups_TheOnesNoMessageNamesWorkWhenShown()
     {
         Play.Fresh();
-        Host.Press("NotificationPopupRewardCoin.EnableWithContent", "rewardCoin");
+        Show<NotificationPopupRewardCoin>("RewardCoinPopup", MESSAGE_TYPE.rewardCoin);
         Assert.InRange(CoinDisplay.Coins, 10, 50);
 
         int locked = UnlockManager.UnlockDictionary.Keys.Count(k => !UnlockManager.GetUnlockState(k));
-        Host.Press("NotificationPopupRewardItem.EnableWithContent", "reward");
-        Host.Press("NotificationPopupRewardItem.PurchaseButton");
+        Show<NotificationPopupRewardItem>("RewardItemPopup", MESSAGE_TYPE.reward).PurchaseButton();
         Host.Wait(1.5f);
         Assert.Equal(locked - 1, UnlockManager.UnlockDictionary.Keys.Count(k => !UnlockManager.GetUnlockState(k)));
 
-        Host.Press("NotificationPopupRetry.EnableWithContent", "error");
-        Assert.True(Play.Find<NotificationPopupRetry>("RetryPopup").adButton.activeSelf);
+        Assert.True(Show<NotificationPopupRetry>("RetryPopup", MESSAGE_TYPE.error).adButton.activeSelf);
 
-        Host.Press("RewardMenu.Play");
-        Assert.True(ChallengeMenu.Instance.isActive);
-        Host.Press("RewardMenu.CLoseButton");
+        RewardMenu rewardMenu = Object.FindObjectOfType<RewardMenu>();
+        rewardMenu.Play();
+        Assert.True(ChallengeMenu.Instance.isActive && rewardMenu.isActive);
+        rewardMenu.CLoseButton();
         Assert.True(ChallengeMenu.Instance.isActive && Menu.playBackgroundButton.gameObject.activeSelf);
+        Assert.False(rewardMenu.isActive);
+    }
+
+    static T Show<T>(string _name, MESSAGE_TYPE _type) where T : NotificationPopup
+    {
+        T popup = Play.Find<T>(_name);
+        popup.gameObject.SetActive(true);
+        popup.EnableWithContent(new NotificationContent(_type));
+        return popup;
     }
 
     [Fact]
