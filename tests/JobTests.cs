@@ -363,6 +363,7 @@ public class JobTests
     {
         Play.Fresh();
         Play.Shoot();
+        GameManager.GoalMissed();
         var log = new System.Text.StringBuilder();
         foreach (System.Action button in new System.Action[] { Menu.RateButton, () => Menu.ShareButton(), Menu.SettingsButton, Menu.SowAchvments, Menu.ShowLeaderBoard })
         {
