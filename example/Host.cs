@@ -12,6 +12,7 @@ using UnityEngine.UI;
 public static class Host
 {
     public const float FrameTime = 1f / 60f;
+    static int heard;
 
     /// <summary>
     /// Registers the main scene and the empty ones the game switches to, and loads the main scene.
@@ -23,6 +24,7 @@ public static class Host
         {
             EngineHost.RegisterScene(empty, () => { });
         }
+        heard = 0;
         UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
         Frames(1);
     }
@@ -76,9 +78,9 @@ public static class Host
                     break;
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is TargetInvocationException)
         {
-            Console.WriteLine("Cannot do '" + _line + "': " + e.Message);
+            Console.WriteLine("Cannot do '" + _line + "': " + (e.InnerException ?? e).Message);
         }
     }
 
@@ -149,8 +151,13 @@ public static class Host
             .Where(t => !string.IsNullOrEmpty(t.text) && Visible(t.transform))
             .Select(t => "  " + (t.transform.parent != null ? t.transform.parent.name + "/" : string.Empty) + t.name + ": " + t.text.Replace("\n", " | ")).ToList();
         Ball ball = UnityEngine.Object.FindObjectOfType<Ball>();
-        lines.Add("ball: " + (ball != null && ball.gameObject.activeInHierarchy ? ball.transform.position.ToString() : "none") + (GameManager.Instance.hand.gameObject.activeSelf ? ", hand shown" : string.Empty));
-        lines.Add("camera: " + CameraManager.MainCamera.transform.position);
+        string face = ball != null ? ball.ballImages.First(i => i.gameObject.activeSelf).name : string.Empty;
+        lines.Add("ball: " + (ball != null && ball.gameObject.activeInHierarchy ? ball.transform.position + " " + face : "none") + (GameManager.Instance.hand.gameObject.activeSelf ? ", hand shown" : string.Empty));
+        lines.Add("camera: " + CameraManager.MainCamera.transform.position + ", cover " + MainMenu.Instance.backgroundObject.material.GetFloat("_Alpha").ToString("0.00", CultureInfo.InvariantCulture)
+            + ", level chunks " + LevelGenManager.AllLevelChunks.Count);
+        AudioSource effects = AudioManager.Instance.effectsSource;
+        lines.Add("heard since the last show: " + string.Join(" ", effects.played.Skip(heard).Select(c => c.name)));
+        heard = effects.played.Count;
         lines.Add("time of day: " + TimeOfDayManager.CurrentTimeOfDayState + " " + TimeOfDayManager.Instance.TimeOfDayRemaped.ToString("0.000", CultureInfo.InvariantCulture)
             + ", platform colour " + ColorPaletteManager.Instance.materialGroups[0].materials[0].GetColor("_Color"));
         return string.Join(Environment.NewLine, lines);

@@ -93,7 +93,7 @@ public static class MainScene
         level.chunkPrefabs.Add(Chunk("ChunkSticky", 1.6f, c =>
         {
             Sticky(c, -1.8f, 2.2f);
-            Coin(c, 5, -1.8f, 2.2f);
+            Coin(c, 5, 0.6f, 1.1f);
             Water(c, -1.8f, 0.3f);
         }));
         level.chunkPrefabs.Add(Chunk("ChunkCloud", -1.6f, c =>
