@@ -108,20 +108,30 @@ public static class Host
     }
 
     /// <summary>
-    /// What a button of the scene wired to Type.Method does: the handler is called on the first shown
-    /// object holding a Type (the N-th with Type#N). A hidden button cannot be pressed.
+    /// What a button of the scene wired to Type.Method does: the handler is called on the first
+    /// object holding a Type (the N-th with Type#N). A button that is hidden or not interactable
+    /// cannot be pressed.
     /// </summary>
     public static void Press(string _target)
     {
         string[] parts = _target.Split('#', '.');
-        if (!MainScene.Buttons.Contains(parts[0] + "." + parts[parts.Length - 1]))
+        string handler = parts[0] + "." + parts[parts.Length - 1];
+        if (!MainScene.Buttons.TryGetValue(handler, out string field))
         {
             throw new ArgumentException("no button is wired to it");
         }
         Type type = typeof(GameManager).Assembly.GetType(parts[0]);
         int index = parts.Length > 2 ? int.Parse(parts[1]) - 1 : 0;
-        Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(type.IsInstanceOfType).ElementAtOrDefault(index)
-            ?? throw new ArgumentException("no such button is shown");
+        Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).Where(type.IsInstanceOfType).ElementAtOrDefault(index)
+            ?? throw new ArgumentException("there is no such button");
+        object holder = field == string.Empty ? target : type.GetField(field).GetValue(target);
+        GameObject button = holder as GameObject ?? ((Component)holder).gameObject;
+        Selectable selectable = button.GetComponent<Selectable>();
+        CanvasGroup group = button.GetComponent<CanvasGroup>();
+        if (!button.activeInHierarchy || (selectable != null && !selectable.interactable) || (group != null && !group.interactable))
+        {
+            throw new ArgumentException("that button is not shown or not interactable");
+        }
         MethodInfo method = type.GetMethod(parts[parts.Length - 1]);
         method.Invoke(target, method.GetParameters().Select(p => p.DefaultValue).ToArray());
     }

@@ -16,23 +16,34 @@ public static class MainScene
     static ScorePopup popup;
 
     /// <summary>
-    /// The handlers the scene's buttons are wired to.
+    /// The scene's buttons: each handler they are wired to, with the field of its script that holds
+    /// the button's object (empty: the script's own object).
     /// </summary>
-    public static readonly string[] Buttons =
+    public static readonly Dictionary<string, string> Buttons = new Dictionary<string, string>
     {
-        "MainMenu.PlayBackgroundButton", "MainMenu.RateButton", "MainMenu.ShareButton", "MainMenu.SettingsButton", "MainMenu.SowAchvments",
-        "MainMenu.ShowLeaderBoard", "MainMenu.BallSelectButton", "MainMenu.PaletteSelectButton",
-        "PauseButton.PauseButtonPressed", "PauseButton.UnpauseButtonPresed", "PauseButton.BloomButton", "PauseButton.LineOnBallButton",
-        "PauseButton.InvertControlButton", "PauseButton.ResetTutorials", "PauseButton.MuteSoundButton", "PauseButton.MuteMusicButton",
-        "PauseButton.RestorePurchasesButton", "PauseButton.ResetAppButton", "PauseButton.LoginButton", "PauseButton.ResetPregress",
-        "RetryMenu.RetryButton", "RetryMenu.CLoseButton", "ChallengeMenu.BackgroundButton", "DeathMenu.RewardButton",
-        "BallSelectMenu.MoveBallUIRight", "BallSelectMenu.MoveColorUILeft", "BallSelectMenu.BackButton", "BallUIObject.PurchaseButton",
-        "PaletteSelectMenu.MoveColorUIRight", "PaletteSelectMenu.MoveColorUILeft", "PaletteSelectMenu.BackButton",
-        "ColorPaletteUIObject.DayButton", "ColorPaletteUIObject.DuskButton", "ColorPaletteUIObject.NightButton",
-        "ColorPaletteUIObject.DayNightCycleButton", "ColorPaletteUIObject.OneButton", "ColorPaletteUIObject.LeftButton", "ColorPaletteUIObject.RightButton",
-        "NotificationManager.CloseButton", "NotificationPopupPurchase.PurchaseButton", "NotificationPopupReward.CloseButton",
-        "NotificationPopupReward.CancleButton", "TopBarButtons.Restart", "TopBarButtons.OpenTestAd", "TopBarButtons.OpenTestAdReward",
-        "TopBarButtons.OpenTestIAP", "TopBarButtons.CloseTestIAP", "TopBarButtons.Pause"
+        { "MainMenu.PlayBackgroundButton", "playBackgroundButton" }, { "MainMenu.RateButton", "mainMenuAnimationTop" },
+        { "MainMenu.ShareButton", "mainMenuAnimationTop" }, { "MainMenu.SowAchvments", "mainMenuAnimationTop" },
+        { "MainMenu.ShowLeaderBoard", "mainMenuAnimationTop" }, { "MainMenu.SettingsButton", "mainMenuAnimationBottom" },
+        { "MainMenu.BallSelectButton", "mainMenuAnimationBottom" }, { "MainMenu.PaletteSelectButton", "mainMenuAnimationBottom" },
+        { "PauseButton.PauseButtonPressed", "pauseButtonAnimation" }, { "PauseButton.UnpauseButtonPresed", "unpauseButton" },
+        { "PauseButton.BloomButton", "buttonAnimation" }, { "PauseButton.LineOnBallButton", "buttonAnimation" },
+        { "PauseButton.InvertControlButton", "buttonAnimation" }, { "PauseButton.ResetTutorials", "buttonAnimation" },
+        { "PauseButton.MuteSoundButton", "buttonAnimation" }, { "PauseButton.MuteMusicButton", "buttonAnimation" },
+        { "PauseButton.RestorePurchasesButton", "buttonAnimation" }, { "PauseButton.ResetAppButton", "buttonAnimation" },
+        { "PauseButton.LoginButton", "buttonAnimation" }, { "PauseButton.ResetPregress", "buttonAnimation" },
+        { "RetryMenu.RetryButton", "videoButton" }, { "RetryMenu.CLoseButton", "backgroundButton" },
+        { "ChallengeMenu.BackgroundButton", "backgroundButton" }, { "DeathMenu.RewardButton", "giftBackground" },
+        { "BallSelectMenu.MoveBallUIRight", "rightButton" }, { "BallSelectMenu.MoveColorUILeft", "leftButton" },
+        { "BallSelectMenu.BackButton", "topButtons" }, { "BallUIObject.PurchaseButton", "buttonGroup" },
+        { "PaletteSelectMenu.MoveColorUIRight", "rightButton" }, { "PaletteSelectMenu.MoveColorUILeft", "leftButton" },
+        { "PaletteSelectMenu.BackButton", "topButtons" }, { "ColorPaletteUIObject.DayButton", "dayImage" },
+        { "ColorPaletteUIObject.DuskButton", "duskImage" }, { "ColorPaletteUIObject.NightButton", "nightImage" },
+        { "ColorPaletteUIObject.DayNightCycleButton", "dayNightCycleImage" }, { "ColorPaletteUIObject.OneButton", "oneImage" },
+        { "ColorPaletteUIObject.LeftButton", "leftButton" }, { "ColorPaletteUIObject.RightButton", "rightButton" },
+        { "NotificationManager.CloseButton", "" }, { "NotificationPopupPurchase.PurchaseButton", "" },
+        { "NotificationPopupReward.CloseButton", "backgroundButton" }, { "NotificationPopupReward.CancleButton", "cancleButton" },
+        { "TopBarButtons.Restart", "" }, { "TopBarButtons.OpenTestAd", "" }, { "TopBarButtons.OpenTestAdReward", "" },
+        { "TopBarButtons.OpenTestIAP", "" }, { "TopBarButtons.CloseTestIAP", "iapObject" }, { "TopBarButtons.Pause", "" }
     };
 
     public static void Build()
