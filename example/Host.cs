@@ -164,7 +164,7 @@ public static class Host
         string face = ball != null ? ball.ballImages.First(i => i.gameObject.activeSelf).name : string.Empty;
         lines.Add("ball: " + (ball != null && ball.gameObject.activeInHierarchy ? ball.transform.position + " " + face : "none") + (GameManager.Instance.hand.gameObject.activeSelf ? ", hand shown" : string.Empty));
         lines.Add("camera: " + CameraManager.MainCamera.transform.position + ", cover " + MainMenu.Instance.backgroundObject.material.GetFloat("_Alpha").ToString("0.00", CultureInfo.InvariantCulture)
-            + ", level chunks " + LevelGenManager.AllLevelChunks.Count);
+            + ", level chunks " + LevelGenManager.AllLevelChunks.Count(c => c != null));
         AudioSource effects = AudioManager.Instance.effectsSource;
         lines.Add("heard since the last show: " + string.Join(" ", effects.played.Skip(heard).Select(c => c.name)));
         heard = effects.played.Count;
