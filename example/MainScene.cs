@@ -150,7 +150,14 @@ public static class MainScene
             m.backgroundTint = Make<AnimatedUITint>(m.transform, "BackgroundTint");
             m.retryAnimation = Make<AnimatedUIScale>(m.transform, "RetryAnimation");
         }, m => m.retryAnimation.transform);
-        mainMenu.challengeMenu = Filled<ChallengeMenu>(canvas, "ChallengeMenu", m => m.backgroundTint = Make<AnimatedUITint>(m.transform, "BackgroundTint"));
+        mainMenu.challengeMenu = Filled<ChallengeMenu>(canvas, "ChallengeMenu", m =>
+        {
+            m.backgroundTint = Make<AnimatedUITint>(m.transform, "BackgroundTint");
+            m.challengeAnimation = Make<AnimatedUIScale>(m.transform, "ChallengeAnimation");
+        }, m => m.challengeAnimation.transform);
+        // The menus' background buttons wait for the menu to come in.
+        mainMenu.retryMenu.backgroundButton.interactable = false;
+        mainMenu.challengeMenu.backgroundButton.interactable = false;
         mainMenu.ballSelectMenu = Filled<BallSelectMenu>(canvas, "BallSelectMenu", m =>
         {
             m.lockPrefab = Prefab(new GameObject("Lock", typeof(RectTransform), typeof(Image)));
