@@ -372,7 +372,7 @@ public class JobTests
         }
 
         Assert.Contains("OpenURL: market://details?id=APP_ID_PLACEHOLDER", log.ToString());
-        Assert.Contains("Share: My top score in #upgolf is 1", log.ToString());
+        Assert.Matches("Share: My top score in \\S+ is 1\\r?\\n", log.ToString());
         Assert.True(Play.Find<NotificationPopupSettings>("SettingsPopup").gameObject.activeSelf);
         Assert.Contains("achievements shown", Social.reported);
         Assert.Contains("ShowLeaderBoard Button", log.ToString());
