@@ -86,7 +86,7 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> triggers = new HashSet<(Collider2D, Collider2D)>();
         static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
-        static List<T> Live<T>() where T : Component => Engine.objects.ToArray()
+        internal static List<T> Live<T>() where T : Component => Engine.objects.ToArray()
             .Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>())
             .Where(c => !c.destroyed && (!(c is Behaviour b) || b.enabled)).ToList();
 
@@ -276,7 +276,7 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            foreach (Rigidbody body in Engine.objects.ToArray().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Rigidbody>()))
+            foreach (Rigidbody body in Physics2D.Live<Rigidbody>())
             {
                 body.angularVelocity += body.torque * dt;
                 body.torque = Vector3.zero;
