@@ -66,7 +66,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts;
     }
@@ -74,7 +73,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
     }
 
@@ -191,8 +189,8 @@ namespace UnityEngine
             foreach ((Collider2D a, Collider2D b, Vector2 relative, Vector2 point) in newContacts)
             {
                 var hit = new[] { new ContactPoint2D { point = point } };
-                SendTo(a.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, collider = b, relativeVelocity = -relative, contacts = hit });
-                SendTo(b.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a, relativeVelocity = relative, contacts = hit });
+                SendTo(a.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, relativeVelocity = -relative, contacts = hit });
+                SendTo(b.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, relativeVelocity = relative, contacts = hit });
             }
             triggers = nowTriggers;
             contacts = nowContacts;
@@ -250,7 +248,7 @@ namespace UnityEngine
                 }
                 if (enter >= 0 && enter <= distance && enter < nearest.distance)
                 {
-                    nearest = new RaycastHit2D { collider = c, point = origin + dir * enter, distance = enter };
+                    nearest = new RaycastHit2D { collider = c, distance = enter };
                 }
             }
             return nearest;
