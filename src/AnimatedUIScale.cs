@@ -45,8 +45,7 @@ public class AnimatedUIScale : AnimatedUI {
 
     public override void AnimateIn()
     {
-        // isActive is set only when the in-animation ends. Calling again mid-animation restarts it
-        // from off.
+        // isActive is set as the in-animation starts, so an out can interrupt it.
         if (isActive)
             return;
 
@@ -70,6 +69,7 @@ public class AnimatedUIScale : AnimatedUI {
     public override IEnumerator iAnimateIn()
     {
         float startTime = Time.realtimeSinceStartup;
+        isActive = true;
         float t = 0;
         while (t < inDelay)
         {
@@ -88,8 +88,6 @@ public class AnimatedUIScale : AnimatedUI {
 
         // Snaps to the exact target, since the loop can stop short of it.
         transform.localScale = on;
-        
-        isActive = true;
     }
 
     public override void AnimateOut()

@@ -230,6 +230,7 @@ public class JobTests
         Host.Wait(3f);
 
         Assert.False(Menu.deathMenu.isActive);
+        Assert.False(Menu.deathMenu.deathAnimation.gameObject.activeSelf || Menu.titleAnimation.isActive);
         Assert.All(LevelGenManager.AllLevelChunks, c => Assert.True(c != null));
         Assert.StartsWith("ChunkPad", LevelGenManager.AllLevelChunks[0].name);
         Assert.Equal(0, ScoreDisplay.CurrentScore);
