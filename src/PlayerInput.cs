@@ -4,7 +4,7 @@ using Jallara.Utilities;
 /// <summary>
 /// The shot: press, drag and release while the ball rests, and the ball is pulled back like a
 /// slingshot, flying against the drag (with it when InvertControl is set). Input is taken only while
-/// it is active.
+/// it is active and the game is not paused.
 /// </summary>
 public class PlayerInput : SingletonBehaviour<PlayerInput>
 {
@@ -62,7 +62,7 @@ public class PlayerInput : SingletonBehaviour<PlayerInput>
     void Shoot(Vector3 _drag)
     {
         Ball ball = GameManager.BallObject;
-        if (!inputActive || _drag.magnitude < minDrag || !ball.gameObject.activeInHierarchy || !ball.IsGrounded())
+        if (!inputActive || PauseButton.IsPaused || _drag.magnitude < minDrag || !ball.gameObject.activeInHierarchy || !ball.IsGrounded())
         {
             return;
         }
