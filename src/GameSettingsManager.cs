@@ -72,14 +72,12 @@ public static class GameSettingsManager
     }
 
     /// <summary>
-    /// Clears the saved progress: the ball and palette choices and the gift time. Sound and control
-    /// settings stay.
+    /// Clears the saved progress: the ball choice and the gift time. The palette choice is left to
+    /// PaletteSelectMenu's reset; sound and control settings stay.
     /// </summary>
     public static void ResetPregress()
     {
         BallSelected = 0;
-        ColorPaletteIndex = 0;
-        SubColorPaletteIndex = 0;
         LastFreeRewardTime = string.Empty;
     }
 
