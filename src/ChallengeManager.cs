@@ -115,7 +115,7 @@ public class ChallengeManager : SingletonBehaviour<ChallengeManager>
         ResetSingleChallenge();
     }
 
-    void UpdateText()
+    public void UpdateText()
     {
         challengeText.text = string.Format(LocalizationManager.GetLocalizedValue("challenge_" + Type), Target) + "\n" + roundCounts[(int)Type] + " / " + Target;
     }

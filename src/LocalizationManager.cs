@@ -17,7 +17,7 @@ public static class LocalizationManager
     static Dictionary<string, string> localizedText;
 
     /// <summary>
-    /// Loads the language, then refreshes every LocalizedText, shown or not.
+    /// Loads the language, then refreshes every LocalizedText, shown or not, and the challenge text.
     /// </summary>
     public static void LoadLocalizedText(LANGUAGE _language)
     {
@@ -32,6 +32,10 @@ public static class LocalizationManager
         foreach (LocalizedText text in Object.FindObjectsOfType<LocalizedText>(true))
         {
             text.Refresh();
+        }
+        foreach (ChallengeManager challenges in Object.FindObjectsOfType<ChallengeManager>(true))
+        {
+            challenges.UpdateText();
         }
     }
 
