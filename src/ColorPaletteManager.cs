@@ -503,11 +503,10 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
         }
     }
     /// <summary>
-    /// Updates the tile's shown variant before the manager stores it as current.
+    /// The tile shows the variant and makes it current through SetCurrentColors.
     /// </summary>
     public void SelectColor(ColorPaletteUIObject _p, int _index)
     {
         _p.SetCurrentColor(_index);
-        SetCurrentColors(_p.colorPalette, _index);
     }
 }

@@ -217,7 +217,7 @@ public class NotificationPopupReward : NotificationPopup
     public void CancleButton()
     {
         NotificationManager.Instance.CloseButton();
-        if (lastUnlock != null)
+        if (!coinReward && lastUnlock != null)
         {
             if (lastUnlock.unlockType == UNLOCK_TYPE.color)
             {
