@@ -329,6 +329,8 @@ public class JobTests
 
         pause.PauseButtonPressed();
         Assert.True(PauseButton.IsPaused && AudioManager.Instance.lowPass.enabled);
+        Host.Drag(-60, -475);
+        Assert.Equal(Vector3.zero, Play.Ball.GetVelocity());
         float cameraY = CameraManager.MainCamera.transform.position.y;
         foreach (System.Action toggle in new System.Action[] { pause.BloomButton, pause.LineOnBallButton, pause.InvertControlButton, pause.MuteSoundButton, pause.MuteMusicButton, pause.RestorePurchasesButton, pause.LoginButton })
         {
@@ -357,6 +359,7 @@ public class JobTests
         Assert.Equal(0, ScoreDisplay.TopScore);
         Assert.StartsWith("TutorialChunk", LevelGenManager.AllLevelChunks[0].name);
         Assert.True(GameSettingsManager.InvertControl && GameSettingsManager.SoundMuted);
+        Assert.Equal((int)COLOR_OPTION.day_night_cycle, GameSettingsManager.SubColorPaletteIndex);
     }
 
     [Fact]
@@ -385,34 +388,41 @@ public class JobTests
     {
         Play.Fresh();
         Text tapToPlay = Play.Find<LocalizedText>("tap_to_play").GetComponent<Text>();
+        Play.Challenge(1, 30);
 
         Host.Command("key 4");
         Assert.Equal("Tippen zum Spielen", tapToPlay.text);
+        Assert.StartsWith("Sammle 30", ChallengeManager.Instance.challengeText.text);
         Host.Command("key 0");
         Assert.Equal("Tap to play", tapToPlay.text);
     }
 
     [Fact]
-    public void Popups_QueuedOneAtATimeAndTheRewardPaysUnlocksOrCoins()
+    public void Popups_QueuedOneAtATimeAndCancelUndoesOnlyAColourReward()
     {
         Play.Fresh();
-        int locked = UnlockManager.UnlockDictionary.Keys.Count(k => !UnlockManager.GetUnlockState(k));
+        UnlockManager.Unlock("ember.ball");
+        UnlockManager.Unlock("frost.ball");
+        Material platform = ColorPaletteManager.Instance.materialGroups[0].materials[0];
+        Color before = platform.GetColor("_Color");
+        var reward = Play.Find<NotificationPopupReward>("RewardPopup");
 
         NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.reward));
         NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.error, "queued"));
-        Assert.Equal(locked - 1, UnlockManager.UnlockDictionary.Keys.Count(k => !UnlockManager.GetUnlockState(k)));
         var error = Play.Find<NotificationPopupError>("ErrorPopup");
         Assert.False(error.gameObject.activeSelf);
-        NotificationManager.Instance.CloseButton();
+        Assert.NotEqual(before, platform.GetColor("_Color"));
+        reward.CancleButton();
+        Assert.Equal(before, platform.GetColor("_Color"));
         Assert.Equal("queued", error.text.text);
 
         NotificationManager.Instance.CloseButton();
-        NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.rewardCoin));
+        NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.reward));
+        Color kept = platform.GetColor("_Color");
         NotificationManager.Instance.CloseButton();
-        CoinDisplay.Instance.currentRoundCoins = 4;
-        NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.rewardCoinDouble));
-        Assert.Equal(24, CoinDisplay.Coins);
-        Assert.Equal("4", Play.Find<NotificationPopupReward>("RewardPopup").coinText.text);
+        NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.rewardCoin));
+        reward.CancleButton();
+        Assert.Equal(kept, platform.GetColor("_Color"));
     }
 
     [Fact]
