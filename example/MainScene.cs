@@ -138,12 +138,17 @@ public static class MainScene
         var mainMenu = Make<MainMenu>(canvas, "MainMenu");
         mainMenu.backgroundObject = Make<Image>(canvas, "Background");
         mainMenu.backgroundObject.material = new Material(sprites) { name = "Background" };
+        // Covered at the start, as MainMenu leaves it on quit; the start fade opens it.
+        mainMenu.backgroundObject.material.SetFloat("_Alpha", 1f);
         mainMenu.mainMenuAnimationTop = Make<AnimatedUITransform>(canvas, "MenuTop");
         mainMenu.mainMenuAnimationBottom = Make<AnimatedUITransform>(canvas, "MenuBottom");
         mainMenu.deathMenu = Filled<DeathMenu>(canvas, "DeathMenu", m =>
         {
             m.backgroundTint = Make<AnimatedUITint>(m.transform, "BackgroundTint");
             m.deathAnimation = Make<AnimatedUIScale>(m.transform, "DeathAnimation");
+            // The time left shows inside the timer icon, which is hidden while a gift is ready.
+            m.freeTimerIcon = Child(m.deathAnimation.transform, "freeTimerIcon");
+            m.freeTimerText = Make<Text>(m.freeTimerIcon.transform, "freeTimerText");
         }, m => m.deathAnimation.transform);
         mainMenu.retryMenu = Filled<RetryMenu>(canvas, "RetryMenu", m =>
         {
@@ -406,6 +411,18 @@ public static class MainScene
         card.dayNightImage.material = new Material(_shader) { name = "Gradient" };
         card.oneImageMat = Make<Image>(card.transform, "OneImage");
         card.oneImageMat.material = card.dayNightImage.material;
+        // Each option's button sits inside its option object, so an option the palette lacks cannot
+        // be pressed.
+        card.dayObject = Child(card.transform, "dayObject");
+        card.dayImage = Make<Button>(card.dayObject.transform, "dayImage");
+        card.duskObject = Child(card.transform, "duskObject");
+        card.duskImage = Make<Button>(card.duskObject.transform, "duskImage");
+        card.nightObject = Child(card.transform, "nightObject");
+        card.nightImage = Make<Button>(card.nightObject.transform, "nightImage");
+        card.dayNightCycleObject = Child(card.transform, "dayNightCycleObject");
+        card.dayNightCycleImage = Make<Button>(card.dayNightCycleObject.transform, "dayNightCycleImage");
+        card.oneObject = Child(card.transform, "oneObject");
+        card.oneImage = Make<Button>(card.oneObject.transform, "oneImage");
         Fill(card);
         // Nothing is selected and no lock shows until the unlocks are refreshed.
         foreach (GameObject hidden in new[] { card.daySelectObject, card.duskSelectObject, card.nightSelectObject, card.dayNightCycleSelectObject, card.oneSelectObject,
