@@ -161,7 +161,7 @@ public static class Host
             .Where(t => !string.IsNullOrEmpty(t.text) && Visible(t.transform))
             .Select(t => "  " + (t.transform.parent != null ? t.transform.parent.name + "/" : string.Empty) + t.name + ": " + t.text.Replace("\n", " | ")).ToList();
         Ball ball = UnityEngine.Object.FindObjectOfType<Ball>();
-        string face = ball != null ? ball.ballImages.First(i => i.gameObject.activeSelf).name : string.Empty;
+        string face = ball != null ? ball.ballName + " " + ball.ballImages.First(i => i.gameObject.activeSelf).name : string.Empty;
         lines.Add("ball: " + (ball != null && ball.gameObject.activeInHierarchy ? ball.transform.position + " " + face : "none") + (GameManager.Instance.hand.gameObject.activeSelf ? ", hand shown" : string.Empty));
         lines.Add("camera: " + CameraManager.MainCamera.transform.position + ", cover " + MainMenu.Instance.backgroundObject.material.GetFloat("_Alpha").ToString("0.00", CultureInfo.InvariantCulture)
             + ", level chunks " + LevelGenManager.AllLevelChunks.Count(c => c != null));
