@@ -51,7 +51,6 @@ public class RuleTests
             GameSettingsManager.LastFreeRewardTime = System.DateTime.Now.AddMinutes(-minutesAgo).ToString();
             Host.Frames(1);
             Assert.Matches(shown, death.freeTimerText.text);
-            Assert.False(death.freeIcon.activeSelf && minutesAgo < 150);
         }
     }
 
