@@ -46,10 +46,11 @@ namespace UnityEngine
             if (!IsNull(obj)) Engine.destroyQueue.Add(obj);
         }
 
+        /// <summary>Root objects only, as Unity: a child's call keeps nothing.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? ((Component)target).gameObject;
-            go.transform.root.gameObject.SetScene(Engine.dontDestroyScene);
+            if (go.transform.parent == null) go.SetScene(Engine.dontDestroyScene);
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -76,7 +77,6 @@ namespace UnityEngine
         bool active = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)), true)
         {
             foreach (Type t in components.Where(t => t != typeof(RectTransform))) AddComponent(t);
@@ -138,7 +138,6 @@ namespace UnityEngine
         [NonSerialized] internal GameObject owner;
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
         public Transform transform => owner.transform;
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public T GetComponent<T>() => owner.GetComponent<T>();
     }

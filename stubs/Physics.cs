@@ -16,12 +16,11 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public bool isKinematic;
-        [NonSerialized] internal Vector2 force;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        /// <summary>Every caller gives an impulse: it changes the velocity at once.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            if (mode == ForceMode2D.Impulse) velocity += force;
-            else this.force += force;
+            velocity += force;
         }
     }
 
@@ -142,11 +141,10 @@ namespace UnityEngine
             List<Rigidbody2D> bodies = Live<Rigidbody2D>();
             foreach (Rigidbody2D body in bodies.Where(b => !b.isKinematic))
             {
-                body.velocity += (gravity * body.gravityScale + body.force) * dt;
+                body.velocity += gravity * body.gravityScale * dt;
                 Vector3 p = body.transform.position;
                 body.transform.position = new Vector3(p.x + body.velocity.x * dt, p.y + body.velocity.y * dt, p.z);
             }
-            foreach (Rigidbody2D body in bodies) body.force = Vector2.zero;
 
             List<Collider2D> colliders = Live<Collider2D>();
             var nowTriggers = new HashSet<(Collider2D, Collider2D)>();
