@@ -92,7 +92,9 @@ public static class MainScene
         outOfBounds.tag = "OutOfBounds";
         cameraManager.bottomCollider = outOfBounds.AddComponent<BoxCollider2D>();
         cameraManager.bottomCollider.isTrigger = true;
-        cameraManager.bottomCollider.size = new Vector2(30, 1);
+        // UpdateCameraAspect keeps the box's centre about 5 below the screen's bottom edge, so a
+        // box 10 high takes the ball as soon as it leaves the screen.
+        cameraManager.bottomCollider.size = new Vector2(30, 10);
 
         var level = Make<LevelGenManager>(game, "LevelGenManager");
         level.tutorialChunk = Chunk("TutorialChunk", -1.6f, c => Coin(c, 1, -1f, 4.6f));

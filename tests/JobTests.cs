@@ -157,15 +157,22 @@ public class JobTests
     public void Retry_TheButtonShowsTheAdThenTheBallRestartsAtAHole()
     {
         Play.Fresh();
-        Play.Die();
-        Host.Wait(1.5f);
+        Play.Shoot();
+        Host.Wait(0.3f);
+        Host.Drag(-60, -475);
+        Host.Wait(3f);
+        Assert.Equal(2, ScoreDisplay.CurrentScore);
+        Host.Drag(-150, -50);
+        Assert.True(Play.Until(() => Menu.retryMenu.isActive, 8f));
 
         Menu.retryMenu.RetryButton();
 
         Assert.True(GameManager.Instance.retryWithAd);
         Assert.False(Menu.retryMenu.isActive);
         Assert.True(Play.Ball.gameObject.activeSelf && PlayerInput.CanTakeInput);
-        Assert.Equal(GameManager.startGoal.ballTarget.position, Play.Ball.transform.position);
+        Assert.Contains(LevelGenManager.AllLevelChunks, c => c.goal.ballTarget.position.Equals(Play.Ball.transform.position));
+        Camera camera = CameraManager.MainCamera;
+        Assert.InRange(Play.Ball.transform.position.y, camera.transform.position.y - camera.orthographicSize, camera.transform.position.y);
     }
 
     [Fact]
