@@ -158,10 +158,7 @@ public class JobTests
     {
         Play.Fresh();
         Play.Shoot();
-        Host.Wait(0.3f);
-        Host.Drag(-60, -475);
-        Host.Wait(3f);
-        Assert.Equal(2, ScoreDisplay.CurrentScore);
+        Play.Shoot();
         Host.Drag(-150, -50);
         Assert.True(Play.Until(() => Menu.retryMenu.isActive, 8f));
 

@@ -44,12 +44,13 @@ static class Play
     }
 
     /// <summary>
-    /// The README's first shot: from the start hole into the next one, where the ball comes to rest.
+    /// The README's shot: from the hole the ball rests in into the next one, where it scores and comes to rest.
     /// </summary>
     public static void Shoot()
     {
+        int score = ScoreDisplay.CurrentScore;
         Host.Drag(-60, -475);
-        Assert.True(Until(() => GameManager.lastGoal != null && Ball.transform.position.Equals(GameManager.lastGoal.ballTarget.position), 5f));
+        Assert.True(Until(() => ScoreDisplay.CurrentScore > score && Ball.transform.position.Equals(GameManager.lastGoal.ballTarget.position), 5f));
     }
 
     /// <summary>
