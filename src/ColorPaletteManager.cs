@@ -96,15 +96,15 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
         return null;
     }
     /// <summary>
-    /// Only one level of undo: lastPalette is null until SetCurrentColors has run, so
-    /// SetMaterialColors would log an error and leave materials unchanged.
+    /// Only one level of undo: lastColors is empty until SetCurrentColors has run, so
+    /// SetMaterialColors would leave materials unchanged.
     /// </summary>
     public static void RevertToLastColors()
     {
         Instance.currentPalette = Instance.lastPalette;
         Instance.currentColors = Instance.lastColors;
-        // Applies the palette's day colours (colors00), not the reverted lastColors list.
-        Instance.SetMaterialColors(Instance.currentPalette);
+        // Applies the reverted colour list, the variant that was chosen before.
+        Instance.SetMaterialColors(Instance.currentColors);
     }
     /// <summary>
     /// The suffix is fixed English; the localized variant is GetColorLocolizedNameByID. Unknown IDs
@@ -172,9 +172,8 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
         lastColors = currentColors;
         currentPalette = _p;
         currentColors = _p.GetColorListByInxed(_index);
-        // Materials receive the palette's day colours here; the chosen variant only lives in
-        // currentColors.
-        SetMaterialColors(_p);
+        // Materials receive the chosen variant's colours.
+        SetMaterialColors(currentColors);
     }
     Coroutine lerpRoutine;
     /// <summary>

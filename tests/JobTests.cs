@@ -279,7 +279,6 @@ public class JobTests
         Material platform = ColorPaletteManager.Instance.materialGroups[0].materials[0];
 
         cards[0].DuskButton();
-        Host.Frames(2);
         Assert.Equal(cards[0].colorPalette.colors01[0], platform.GetColor("_Color"));
         Assert.Equal((int)COLOR_OPTION.dusk, GameSettingsManager.SubColorPaletteIndex);
 
@@ -404,6 +403,8 @@ public class JobTests
         Play.Fresh();
         UnlockManager.Unlock("ember.ball");
         UnlockManager.Unlock("frost.ball");
+        PaletteSelectMenu.Instance.colorTitles[0].DuskButton();
+        Host.Frames(2);
         Material platform = ColorPaletteManager.Instance.materialGroups[0].materials[0];
         Color before = platform.GetColor("_Color");
         var reward = Play.Find<NotificationPopupReward>("RewardPopup");
