@@ -64,13 +64,14 @@ public class NotificationPopupRewardItem : NotificationPopup
             yield return null;
         }
 
+        timer = 0;
         //Check if item is already unlock and display coins if yes
         if (!UnlockManager.GetUnlockState(randomRewardId))
         {
             unlockText.text = unlock.name;
-            while (timer > 1)
+            while (timer < 1)
             {
-                timer -= TimeManager.unscaledDeltaTime * 2;
+                timer += TimeManager.unscaledDeltaTime * 2;
                 rewardIcon.transform.rotation = Quaternion.Euler(Vector3.Lerp(Vector3.zero, endRotation, rotationCurve.Evaluate(timer)));
 
                 rewardIcon.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, scaleCurve.Evaluate(timer));
@@ -86,9 +87,9 @@ public class NotificationPopupRewardItem : NotificationPopup
             int randomCoin = Random.Range(10, 51);
             CoinDisplay.AddCoin(randomCoin);
             unlockText.text = randomCoin.ToString();
-            while (timer > 1)
+            while (timer < 1)
             {
-                timer -= TimeManager.unscaledDeltaTime * 2;
+                timer += TimeManager.unscaledDeltaTime * 2;
                 coinIcon.transform.rotation = Quaternion.Euler(Vector3.Lerp(Vector3.zero, endRotation, rotationCurve.Evaluate(timer)));
 
                 coinIcon.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, scaleCurve.Evaluate(timer));

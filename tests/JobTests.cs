@@ -435,9 +435,12 @@ public class JobTests
         Assert.InRange(CoinDisplay.Coins, 10, 50);
 
         int locked = UnlockManager.UnlockDictionary.Keys.Count(k => !UnlockManager.GetUnlockState(k));
-        Show<NotificationPopupRewardItem>("RewardItemPopup", MESSAGE_TYPE.reward).PurchaseButton();
+        var item = Show<NotificationPopupRewardItem>("RewardItemPopup", MESSAGE_TYPE.reward);
+        item.PurchaseButton();
         Host.Wait(1.5f);
         Assert.Equal(locked - 1, UnlockManager.UnlockDictionary.Keys.Count(k => !UnlockManager.GetUnlockState(k)));
+        Assert.Equal(Vector3.one, item.rewardIcon.transform.localScale);
+        Assert.Equal(Vector3.one, item.unlockText.transform.localScale);
 
         Assert.True(Show<NotificationPopupRetry>("RetryPopup", MESSAGE_TYPE.error).adButton.activeSelf);
 
