@@ -24,7 +24,7 @@ public class Water : MonoBehaviour
     void Update()
     {
         offset += new Vector2(Time.deltaTime * scrollSpeed, 0);
-        offset += new Vector2(Time.deltaTime * scrollSpeed, Mathf.PingPong(Time.time * upSpeed, 1));
+        offset = new Vector2(offset.x, Mathf.PingPong(Time.time * upSpeed, 1));
         mat.SetTextureOffset("_MainTex", offset);
     }
 }

@@ -490,7 +490,8 @@ public class JobTests
         Color flashColor = flash.image.color;
         Host.Wait(0.8f);
         Assert.NotSame(frame, prop.sprite);
-        Assert.NotEqual(offset, water.GetTextureOffset("_MainTex"));
+        Assert.Equal(offset.x + 0.8f * 0.5f, water.GetTextureOffset("_MainTex").x, 4);
+        Assert.Equal(Mathf.PingPong(Time.time * 0.25f, 1), water.GetTextureOffset("_MainTex").y, 4);
         Assert.NotEqual(flashColor, flash.image.color);
         Assert.Empty(Object.FindObjectsOfType<DestroyOnAwake>(true));
 
@@ -522,6 +523,7 @@ public class JobTests
         Assert.Equal(new Vector3(2, 0, 4).ToString(), ProGrids.pg_Enum.InverseAxisMask(v, ProGrids.Axis.NegY).ToString());
         Assert.Equal(new Vector3(0, 0, 4).ToString(), ProGrids.pg_Enum.AxisMask(v, ProGrids.Axis.Z).ToString());
         Assert.Equal(0.3048f, ProGrids.pg_Enum.SnapUnitValue(ProGrids.SnapUnit.Foot));
+        Assert.Equal(0.9144f, ProGrids.pg_Enum.SnapUnitValue(ProGrids.SnapUnit.Yard));
         Assert.Equal(9f, ProGrids.PGExtensions.Sum(v));
 
         Play.Fresh();
