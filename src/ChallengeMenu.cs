@@ -31,6 +31,8 @@ public class ChallengeMenu : SingletonBehaviour<ChallengeMenu> {
 	{
 		isActive = false;
 		
+		if (yieldForAnimationCoroutine != null)
+			StopCoroutine(yieldForAnimationCoroutine);
 		backgroundButton.interactable = false;
 		skipAnimation.AnimateOut();
 		challengeAnimation.AnimateOut();
