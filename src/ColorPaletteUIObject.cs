@@ -391,7 +391,7 @@ public class ColorPaletteUIObject : MonoBehaviour
 
     public bool ColorPaletteSlected()
     {
-        return daySelectObject.activeInHierarchy || duskSelectObject.activeInHierarchy || nightSelectObject.activeInHierarchy || dayNightCycleSelectObject.activeInHierarchy;
+        return daySelectObject.activeInHierarchy || duskSelectObject.activeInHierarchy || nightSelectObject.activeInHierarchy || dayNightCycleSelectObject.activeInHierarchy || oneSelectObject.activeInHierarchy;
     }
 
     public void SetUnlock(string _key, bool _value) // called from Unlock Manager when Unlock found in char select
