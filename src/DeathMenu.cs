@@ -98,7 +98,7 @@ public class DeathMenu : MonoBehaviour
             CoinDisplay.RemoveCoin(100);
             NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.reward));
         }
-        else if (!adWatched)
+        else if (!adWatched && SingletonBehaviour<CoinDisplay>.Instance.currentRoundCoins >= 5)
         {
             // Set before the ad shows, so a skipped or failed ad still uses up this screen's
             // single ad chance until Stop.

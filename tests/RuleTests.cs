@@ -59,6 +59,7 @@ public class RuleTests
     {
         Play.Fresh();
         GameSettingsManager.LastFreeRewardTime = System.DateTime.Now.ToString();
+        CoinDisplay.Instance.currentRoundCoins = 5;
         MainMenu.DeathMenuIn();
         Host.Wait(0.5f);
 
