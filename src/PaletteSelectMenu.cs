@@ -72,10 +72,11 @@ public class PaletteSelectMenu : SingletonBehaviour<PaletteSelectMenu>
         PaletteSelectMenu.RefreshUnlocks();
         yield return null;
         ResetColors();
-        // Both the target and the current point begin at the saved index, so the menu opens on it
-        // with no slide.
+        // The target, the current point and the selection begin at the saved index, so the menu
+        // opens on it with no slide.
         targetPointOnColor = GameSettingsManager.ColorPaletteIndex;
         currentPointOnColorLine = targetPointOnColor;
+        selectedColorIndex = GameSettingsManager.ColorPaletteIndex;
     }
 
     public void MenuIn()
