@@ -178,8 +178,8 @@ public class BallUIObject : MonoBehaviour {
 		ballTransform.localScale = new Vector3(ballStartScale, ballStartScale, ballStartScale);
 		yield return null;
 
-		// The swap needs at least three images, although only the first two are toggled.
-		if(ballImages.Count > 2)
+		// The swap toggles the first two images.
+		if(ballImages.Count > 1)
 		{
 			ballImages[0].SetActive(false);
 			ballImages[1].SetActive(true);
