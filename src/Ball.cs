@@ -171,7 +171,7 @@ public class Ball : MonoBehaviour
 			// z of -5 draws the decal in front of the level.
 			var effect = Instantiate(dirtImpact, new Vector3(pos.x, pos.y, -5f), Quaternion.identity); // Spawn decal
 			Renderer rend = effect.GetComponent<Renderer>();
-			rend.material = new Material(rend.material); // Make sure we don't edit the sharedMat (which will destroy a particle effect)
+			rend.material = new Material(rend.sharedMaterial); // Make sure we don't edit the sharedMat (which will destroy a particle effect)
 			Renderer platform = _coll.gameObject.GetComponent<Renderer>();
 
 			if (platform != null)

@@ -14,7 +14,7 @@ public class Water : MonoBehaviour
 
         // Gives this renderer its own copy, so changing the offset doesn't affect other users of
         // the shared material.
-        rend.material = new Material(rend.material);
+        rend.material = new Material(rend.sharedMaterial);
         mat = rend.material;
 
         // Starts from the material's authored offset instead of zero.
@@ -26,5 +26,11 @@ public class Water : MonoBehaviour
         offset += new Vector2(Time.deltaTime * scrollSpeed, 0);
         offset = new Vector2(offset.x, Mathf.PingPong(Time.time * upSpeed, 1));
         mat.SetTextureOffset("_MainTex", offset);
+    }
+
+    void OnDestroy()
+    {
+        // The copy made in Awake belongs to this object alone, so it goes with it.
+        Destroy(mat);
     }
 }
