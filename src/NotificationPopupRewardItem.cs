@@ -23,7 +23,7 @@ public class NotificationPopupRewardItem : NotificationPopup
     private Vector3 endRotation = new Vector3(360, 0, 0);
 
     /// <summary>
-    /// Starting pose: gift at full size, reward icon and label at scale zero.
+    /// Starting pose: gift at full size, reward and coin icons and label at scale zero.
     /// </summary>
     public override void EnableWithContent(NotificationContent _notification)
     {
@@ -33,6 +33,8 @@ public class NotificationPopupRewardItem : NotificationPopup
         giftIcon.transform.rotation = Quaternion.identity;
         rewardIcon.transform.localScale = Vector3.zero;
         rewardIcon.transform.rotation = Quaternion.identity;
+        coinIcon.transform.localScale = Vector3.zero;
+        coinIcon.transform.rotation = Quaternion.identity;
         unlockText.transform.localScale = Vector3.zero;
         canPurchase = true;
     }
