@@ -141,7 +141,7 @@ public class Ball : MonoBehaviour
 	public void AddForce(Vector3 _vec, ForceMode2D _mode)
 	{
 		MainMenu.BallHit();
-		SingletonBehaviour<CameraManager>.Instance.HitEffect();
+		CameraManager.Instance.HitEffect();
 		if (stuck)
 		{
 			// Unity only moves root objects between scenes, so the ball must be unparented before
@@ -219,8 +219,8 @@ public class Ball : MonoBehaviour
 		{
 			Freze();
 			gameObject.SetActive(false);
-			SingletonBehaviour<CameraManager>.Instance.HitEffect();
-			GameObject death = Instantiate(SingletonBehaviour<GameManager>.Instance.BallDeathParticlePrefab, new Vector3(transform.position.x, transform.position.y, -6f), Quaternion.identity, transform);
+			CameraManager.Instance.HitEffect();
+			GameObject death = Instantiate(GameManager.Instance.BallDeathParticlePrefab, new Vector3(transform.position.x, transform.position.y, -6f), Quaternion.identity, transform);
 			// Unparents so the particles don't stay hidden under the now inactive ball.
 			death.transform.SetParent(null);
             AudioManager.PlayDeathEffect();

@@ -23,7 +23,7 @@ public class BouncePad : MonoBehaviour
 			hasTracked = true;
 			ChallengeManager.Bounce();
 		}
-		Jallara.Utilities.SingletonBehaviour<CameraManager>.Instance.HitEffect();
+		CameraManager.Instance.HitEffect();
 
 		bouncing = true;
 		float t = 0.0f;

@@ -85,7 +85,7 @@ public class ColorPaletteUIObject : MonoBehaviour
         oneImageMat.material = oneMat;
 
         colorPaletteIndex = _index;
-        colorPalette = SingletonBehaviour<ColorPaletteManager>.Instance.palettes[colorPaletteIndex];
+        colorPalette = ColorPaletteManager.Instance.palettes[colorPaletteIndex];
         titleText.text = LocalizationManager.GetLocalizedValue(colorPalette.localizationKey);
         titleText.gameObject.AddComponent<LocalizedText>().key = colorPalette.localizationKey;
 
@@ -96,7 +96,7 @@ public class ColorPaletteUIObject : MonoBehaviour
         {
             leftButton.gameObject.SetActive(false);
         }
-        else if (_index == SingletonBehaviour<ColorPaletteManager>.Instance.palettes.Count - 1)
+        else if (_index == ColorPaletteManager.Instance.palettes.Count - 1)
         {
             rightButton.gameObject.SetActive(false);
         }
@@ -255,8 +255,8 @@ public class ColorPaletteUIObject : MonoBehaviour
         if (UnlockManager.GetUnlockState(colorPalette.colorStoreID00) && UnlockManager.GetUnlockState(colorPalette.colorStoreID01) && UnlockManager.GetUnlockState(colorPalette.colorStoreID02) )
         {
             PaletteSelectMenu.ColorSelected(colorPaletteIndex, COLOR_OPTION.day_night_cycle);
-            ColorPaletteManager.SetCurrentColorLerp(SingletonBehaviour<PaletteSelectMenu>.Instance.GetCurrentColorObject(), this);
-            SingletonBehaviour<TimeOfDayManager>.Instance.dayNightCycleEnabled = true;
+            ColorPaletteManager.SetCurrentColorLerp(PaletteSelectMenu.Instance.GetCurrentColorObject(), this);
+            TimeOfDayManager.Instance.dayNightCycleEnabled = true;
 
             dayNightCycleSelectObject.SetActive(true);
             dayNightCycleObject.transform.localScale = selectedScale;
@@ -299,8 +299,8 @@ public class ColorPaletteUIObject : MonoBehaviour
                 UnlockManager.Unlock(colorPalette.colorStoreID00, true, false);
                 PaletteSelectMenu.ColorSelected(colorPaletteIndex, COLOR_OPTION.day);
 
-                SingletonBehaviour<ColorPaletteManager>.Instance.SetCurrentColors(colorPalette, 0);
-                SingletonBehaviour<TimeOfDayManager>.Instance.dayNightCycleEnabled = false;
+                ColorPaletteManager.Instance.SetCurrentColors(colorPalette, 0);
+                TimeOfDayManager.Instance.dayNightCycleEnabled = false;
 
                 oneSelectObject.SetActive(true);
                 oneObject.transform.SetAsLastSibling();
@@ -311,8 +311,8 @@ public class ColorPaletteUIObject : MonoBehaviour
                 UnlockManager.Unlock(colorPalette.colorStoreID00, true, false);
                 PaletteSelectMenu.ColorSelected(colorPaletteIndex, COLOR_OPTION.day);
 
-                SingletonBehaviour<ColorPaletteManager>.Instance.SetCurrentColors(colorPalette, 0);
-                SingletonBehaviour<TimeOfDayManager>.Instance.dayNightCycleEnabled = false;
+                ColorPaletteManager.Instance.SetCurrentColors(colorPalette, 0);
+                TimeOfDayManager.Instance.dayNightCycleEnabled = false;
 
                 daySelectObject.SetActive(true);
                 dayObject.transform.localScale = selectedScale;
@@ -324,8 +324,8 @@ public class ColorPaletteUIObject : MonoBehaviour
                 UnlockManager.Unlock(colorPalette.colorStoreID01, true, false);
                 PaletteSelectMenu.ColorSelected(colorPaletteIndex, COLOR_OPTION.dusk);
 
-                SingletonBehaviour<ColorPaletteManager>.Instance.SetCurrentColors(colorPalette, 1);
-                SingletonBehaviour<TimeOfDayManager>.Instance.dayNightCycleEnabled = false;
+                ColorPaletteManager.Instance.SetCurrentColors(colorPalette, 1);
+                TimeOfDayManager.Instance.dayNightCycleEnabled = false;
 
                 duskSelectObject.SetActive(true);
                 duskObject.transform.localScale = selectedScale;
@@ -337,8 +337,8 @@ public class ColorPaletteUIObject : MonoBehaviour
                 UnlockManager.Unlock(colorPalette.colorStoreID02, true, false);
                 PaletteSelectMenu.ColorSelected(colorPaletteIndex, COLOR_OPTION.night);
 
-                SingletonBehaviour<ColorPaletteManager>.Instance.SetCurrentColors(colorPalette, 2);
-                SingletonBehaviour<TimeOfDayManager>.Instance.dayNightCycleEnabled = false;
+                ColorPaletteManager.Instance.SetCurrentColors(colorPalette, 2);
+                TimeOfDayManager.Instance.dayNightCycleEnabled = false;
 
                 nightSelectObject.SetActive(true);
                 nightObject.transform.localScale = selectedScale;
@@ -354,12 +354,12 @@ public class ColorPaletteUIObject : MonoBehaviour
 
     public void LeftButton()
     {
-        SingletonBehaviour<PaletteSelectMenu>.Instance.MoveColorUILeft();
+        PaletteSelectMenu.Instance.MoveColorUILeft();
     }
 
     public void RightButton()
     {
-        SingletonBehaviour<PaletteSelectMenu>.Instance.MoveColorUIRight();
+        PaletteSelectMenu.Instance.MoveColorUIRight();
     }
 
     /// <summary>

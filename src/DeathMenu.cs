@@ -79,7 +79,7 @@ public class DeathMenu : MonoBehaviour
             _t += TimeManager.unscaledDeltaTime;
             yield return TimeManager.unscaledDeltaTime;
         }
-        SingletonBehaviour<MainMenu>.Instance.playBackgroundButton.gameObject.SetActive(true);
+        MainMenu.Instance.playBackgroundButton.gameObject.SetActive(true);
     }
 
     public void RewardButton()
@@ -98,7 +98,7 @@ public class DeathMenu : MonoBehaviour
             CoinDisplay.RemoveCoin(100);
             NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.reward));
         }
-        else if (!adWatched && SingletonBehaviour<CoinDisplay>.Instance.currentRoundCoins >= 5)
+        else if (!adWatched && CoinDisplay.Instance.currentRoundCoins >= 5)
         {
             // Set before the ad shows, so a skipped or failed ad still uses up this screen's
             // single ad chance until Stop.
@@ -228,7 +228,7 @@ public class DeathMenu : MonoBehaviour
 
             giftBackground.SetActive(true);
         }
-        else if (!adWatched && SingletonBehaviour<CoinDisplay>.Instance.currentRoundCoins >= 5)
+        else if (!adWatched && CoinDisplay.Instance.currentRoundCoins >= 5)
         {
 			// do they have enough coins to watch an ad?
             freeIcon.SetActive(false);
