@@ -13,7 +13,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
     /// <summary>
     /// Never assigned here, so it stays false and every blend uses Color.Lerp rather than HSBLerp.
     /// </summary>
-    bool useUSBLerp;
+    bool useHSBLerp;
 
     public List<MaterialGroup> materialGroups = new List<MaterialGroup>();
     //Colors
@@ -233,7 +233,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                         colorTo = GetTimeOfDayColor(_colorTo.colorPalette, i, TimeOfDayManager.Instance.TimeOfDayOnCurve);
                     }
 
-                    if (!useUSBLerp)
+                    if (!useHSBLerp)
                     {
                         foreach (string s in materialGroups[i].shaderColors)
                         {
@@ -324,7 +324,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
 
                     if (_f < 0.25f)
                     {
-                        if (!Instance.useUSBLerp)
+                        if (!Instance.useHSBLerp)
                         {
                             foreach (string s in Instance.materialGroups[i].shaderColors)
                             {
@@ -341,7 +341,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                     }
                     else if (_f < 0.5f)
                     {
-                        if (!Instance.useUSBLerp)
+                        if (!Instance.useHSBLerp)
                         {
                             foreach (string s in Instance.materialGroups[i].shaderColors)
                             {
@@ -360,7 +360,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                     }
                     else if (_f < 0.75f)
                     {
-                        if (!Instance.useUSBLerp)
+                        if (!Instance.useHSBLerp)
                         {
                             foreach (string s in Instance.materialGroups[i].shaderColors)
                             {
@@ -377,7 +377,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                     }
                     else
                     {
-                        if (!Instance.useUSBLerp)
+                        if (!Instance.useHSBLerp)
                         {
                             foreach (string s in Instance.materialGroups[i].shaderColors)
                             {
@@ -409,7 +409,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
             {
                 if (_f < 0.25f)
                 {
-                    if (!Instance.useUSBLerp)
+                    if (!Instance.useHSBLerp)
                     {
                         foreach (string s in Instance.materialGroups[_materialGroup].shaderColors)
                         {
@@ -426,7 +426,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                 }
                 else if (_f < 0.5f)
                 {
-                    if (!Instance.useUSBLerp)
+                    if (!Instance.useHSBLerp)
                     {
                         foreach (string s in Instance.materialGroups[_materialGroup].shaderColors)
                         {
@@ -443,7 +443,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                 }
                 else if (_f < 0.75f)
                 {
-                    if (!Instance.useUSBLerp)
+                    if (!Instance.useHSBLerp)
                     {
                         foreach (string s in Instance.materialGroups[_materialGroup].shaderColors)
                         {
@@ -460,7 +460,7 @@ public class ColorPaletteManager : SingletonBehaviour<ColorPaletteManager>
                 }
                 else
                 {
-                    if (!Instance.useUSBLerp)
+                    if (!Instance.useHSBLerp)
                     {
                         foreach (string s in Instance.materialGroups[_materialGroup].shaderColors)
                         {
