@@ -209,7 +209,7 @@ public class CameraManager : SingletonBehaviour<CameraManager>
     
     private void UpdateCameraAspect()
     {
-        float aspect = (float)Screen.width / (float)Screen.height;
+        float aspect = (float)Screen.width / Screen.height;
         // Width over height; e.g. 1080x1920 gives 0.5625, so the size is 1080 / 0.5625 / 349 ≈
         // 5.50. This runs every frame, so the size follows screen changes.
         mainCamera.orthographicSize = horizontalResolution / aspect / orthoScale;

@@ -194,7 +194,7 @@ public class PaletteSelectMenu : SingletonBehaviour<PaletteSelectMenu>
     {
         for (int i = 0; i < ColorPaletteManager.Instance.palettes.Count; i++)
         {
-            ColorPaletteUIObject colorObj = (ColorPaletteUIObject)Instantiate(colorTitlePrefab);
+            ColorPaletteUIObject colorObj = Instantiate(colorTitlePrefab);
             colorObj.transform.SetParent(colorTitleParrent, false);
             colorObj.SetUp(i);
             colorTitles.Add(colorObj);

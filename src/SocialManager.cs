@@ -119,7 +119,7 @@ public class SocialManager : SingletonBehaviour<SocialManager> {
 
     static int AndroidGetLearderBoardEntry(string _name)
     {
-        return (int)0;
+        return 0;
         
     }
 

@@ -71,7 +71,7 @@ public class TimeOfDayManager : SingletonBehaviour<TimeOfDayManager> {
     /// </summary>
     public static float lengthOfDayScaled
     {
-        get { return ((float)Instance.lengthOfDay) * Instance.timeScale; }
+        get { return Instance.lengthOfDay * Instance.timeScale; }
     }
 
     public static bool Pause = false;
