@@ -68,7 +68,6 @@ public class AnimatedUIScale : AnimatedUI {
 
     public override IEnumerator iAnimateIn()
     {
-        float startTime = Time.realtimeSinceStartup;
         isActive = true;
         float t = 0;
         while (t < inDelay)

@@ -77,8 +77,6 @@ public class AnimatedUITint : AnimatedUI {
 
 	public override IEnumerator iAnimateIn() {
 
-		float startTime =  Time.realtimeSinceStartup;
-
 		isActive = true;
 
 		float t = 0;

@@ -73,8 +73,6 @@ public class AnimatedUITransform : AnimatedUI {
 
 		transform.localPosition = targetPosition;
 
-		float startTime =  Time.realtimeSinceStartup;
-
 		float t = 0;
 
 		while (t < inDelay)

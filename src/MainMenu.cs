@@ -35,7 +35,6 @@ public class MainMenu : SingletonBehaviour<MainMenu>
         {
             if (backgroundMat == null)
             {
-                Material mat = backgroundObject.material;
                 backgroundMat = backgroundObject.material;
                 BackgroundMat.SetFloat("_Alpha", 1f);
             }
@@ -340,12 +339,10 @@ public class MainMenu : SingletonBehaviour<MainMenu>
 
         Debug.Log("ShareButton");
         int topScore = ScoreDisplay.TopScore;
-        int currentScore = ScoreDisplay.CurrentScore;
 
         string message = "My top score in #upgolf is " + topScore;
         string imageToSharePath = string.Empty;
 
-        imageToSharePath = string.Empty;
         NativeShare.Share(message, string.Empty, imageToSharePath, string.Empty);
     }
 
