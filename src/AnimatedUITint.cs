@@ -10,7 +10,7 @@ using System.Collections;
 /// </summary>
 public class AnimatedUITint : AnimatedUI {
 
-	private UnityEngine.UI.Image _image;
+	private Image _image;
 	
 	[SerializeField]
 	private float off;
@@ -21,13 +21,13 @@ public class AnimatedUITint : AnimatedUI {
 	public float outDelay;
 	private float animationTime = 2f;
 
-	private UnityEngine.UI.Image image
+	private Image image
 	{
 		get
 		{
 			if (_image == null)
 			{
-				_image = this.gameObject.GetComponent<UnityEngine.UI.Image>();
+				_image = this.gameObject.GetComponent<Image>();
 			}
 			return _image;
 		}

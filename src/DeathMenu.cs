@@ -116,12 +116,12 @@ public class DeathMenu : MonoBehaviour
     {
         if (_result == ShowResult.Finished)
         {
-            UnityEngine.Debug.Log("PlayRetryAdReward : Passed");
+            Debug.Log("PlayRetryAdReward : Passed");
             NotificationManager.AddMessage(new NotificationContent(MESSAGE_TYPE.rewardCoinDouble));
         }
         else
         {
-            UnityEngine.Debug.Log("PlayRetryAdReward : Failed");
+            Debug.Log("PlayRetryAdReward : Failed");
         }
     }
 
