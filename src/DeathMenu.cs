@@ -50,7 +50,7 @@ public class DeathMenu : MonoBehaviour
     {
         isActive = true;
 
-        // This assignment is not read anywhere in the shown code.
+        // Nothing reads timeUp.
         timeUp = true;
 
         UpdateRewardObjects();
