@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules, branches and error paths the jobs rest on.
+/// The rules, branches and error paths the features rest on.
 /// </summary>
 public class RuleTests
 {

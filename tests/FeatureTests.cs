@@ -5,9 +5,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game, from a fresh start as the start program loads it.
+/// One test a feature of the game, from a fresh start as the start program loads it.
 /// </summary>
-public class JobTests
+public class FeatureTests
 {
     static MainMenu Menu => MainMenu.Instance;
 
